@@ -10,7 +10,7 @@ namespace KactusDiscovery
     {
         public ServiceWrapper(string valueA, string valueB)
         {
-            string name = typeof(T).Name.StartsWith("I") ? typeof(T).Name.Substring(1) : typeof(T).Name;
+            string name = typeof(T).Name.Substring(1);
             var factory = new ChannelFactory<T>(
                 new NetTcpBinding(SecurityMode.None),
                 new EndpointAddress(string.Format("net.tcp://{0}:{1}/{2}", valueA, valueB, name)));
