@@ -165,10 +165,13 @@ namespace KNmCmuenBD.Tests
             string error;
             int errorCount, recsOut;
 
+            // Mono reports the lost session as a timeout: a write is then not sent a second time, the next call runs.
             RestartHost();
+            Assert.Throws<COMException>(() => bridge.EjecutarSQL(new object[] { "select 1" }, out dataOut, out error));
             Assert.Equal(0, bridge.EjecutarSQL(new object[] { "select 1" }, out dataOut, out error));
             RestartHost();
-            Assert.Equal(DBNull.Value, bridge.AS_ApplyUpdates("Clientes", new byte[] { 1 }, -1, out errorCount, ref ownerData));
+            Assert.Throws<COMException>(() => bridge.AS_ApplyUpdates("Clientes", new byte[] { 1 }, -1, out errorCount, ref ownerData));
+            Assert.Null(bridge.AS_GetRecords("Clientes", -1, out recsOut, 0, null, ref parameters, ref ownerData));
             RestartHost();
             Assert.Null(bridge.AS_GetRecords("Clientes", -1, out recsOut, 0, null, ref parameters, ref ownerData));
             Assert.Equal(0, recsOut);

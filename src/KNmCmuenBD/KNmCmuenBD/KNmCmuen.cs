@@ -42,11 +42,10 @@ namespace KNmCmuenBD
                 object data2 = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
                 return object.ReferenceEquals(data2, null) ? DBNull.Value : data2;
             }
-            catch (System.TimeoutException)
+            catch (System.TimeoutException ex)
             {
                 InicializaServer();
-                object data3 = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                return object.ReferenceEquals(data3, null) ? DBNull.Value : data3;
+                throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + Message);
             }
             catch (System.Exception ex)
             {
@@ -498,8 +497,6 @@ namespace KNmCmuenBD
             int w_viRespuesta;
             object[] P_arr_Params; object[] pDataOutArr2;
             int w_viRespuesta2;
-            object[] P_arr_Params2; object[] pDataOutArr3;
-            int w_viRespuesta3;
 
             try
             {
@@ -522,13 +519,10 @@ namespace KNmCmuenBD
                 pDataOUT = pDataOutArr2;
                 return w_viRespuesta2;
             }
-            catch (System.TimeoutException)
+            catch (System.TimeoutException ex)
             {
                 InicializaServer();
-                  P_arr_Params2 = (object[])pDataIN;
-                w_viRespuesta3 = com.EjecutarSQL(P_arr_Params2, out pDataOutArr3, out pStError);
-                pDataOUT = pDataOutArr3;
-                return w_viRespuesta3;
+                throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + "  " + Message);
             }
             catch (System.Exception ex)
             {
