@@ -16,7 +16,7 @@ namespace KNmCmuenWCF
         public static ServiceHost Start(int port)
         {
             var host = new ServiceHost(typeof(KNmCmuenService), new Uri("net.tcp://localhost:" + port));
-            host.AddServiceEndpoint(typeof(IKNmCmuenWCF), new NetTcpBinding(SecurityMode.None), "KNmCmuenWCF");
+            host.AddServiceEndpoint(typeof(IKNmCmuenWCF), new NetTcpBinding(SecurityMode.Transport), "KNmCmuenWCF");
             host.Open();
             return host;
         }

@@ -12,7 +12,7 @@ namespace KactusDiscovery
         {
             string name = typeof(T).Name.Substring(1);
             var factory = new ChannelFactory<T>(
-                new NetTcpBinding(SecurityMode.None),
+                new NetTcpBinding(SecurityMode.Transport),
                 new EndpointAddress(string.Format("net.tcp://{0}:{1}/{2}", valueA, valueB, name)));
             Channel = factory.CreateChannel();
         }
