@@ -7,7 +7,7 @@ namespace KNmCmuenBD
     [Guid("16C3C253-3D33-4E75-ACA9-72682FF4EF3C")]
     public interface IAppServerBridge
     {
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string host, string port);
         int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError);
         int Generic(object pDataIN, out object pDataOUT);
         DateTime BuscarFechaServidor();
