@@ -30,7 +30,7 @@ namespace KNmCmuenBD
             try
             {
             object data = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-            return object.ReferenceEquals(data, null) ? DBNull.Value : data;
+            return data ?? DBNull.Value;
             }
             catch (System.ServiceModel.FaultException ex)
             {
@@ -40,7 +40,7 @@ namespace KNmCmuenBD
             {
                  InicializaServer();
                 object data2 = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                return object.ReferenceEquals(data2, null) ? DBNull.Value : data2;
+                return data2 ?? DBNull.Value;
             }
             catch (System.TimeoutException ex)
             {
@@ -57,7 +57,7 @@ namespace KNmCmuenBD
         public object AS_GetRecords(
             string ProviderName, int Count, out int RecsOut, int Options, string CommandText, ref object Params, ref object OwnerData) 
         {
-            if (object.ReferenceEquals(CommandText, null))
+            if (CommandText == null)
             {
                 CommandText = string.Empty;
             }
@@ -68,7 +68,7 @@ namespace KNmCmuenBD
             }
 
             object[] P_arr_Params;
-            if ( Params is object[] && !(Params is System.DBNull) )
+            if (Params is object[])
             {
                 P_arr_Params = (object[])Params;
             }
@@ -256,9 +256,8 @@ namespace KNmCmuenBD
             try
             {
                 g_data_in = p_data_in;
-                object[] w_arr_data_in = (object[])p_data_in;
                 object[] pDataOUT;
-                int w_viError = com.ProgramLogin(w_arr_data_in, out pDataOUT, out p_txtError);
+                int w_viError = com.ProgramLogin((object[])p_data_in, out pDataOUT, out p_txtError);
                 p_data_out = pDataOUT;
                 return w_viError;
             }
@@ -417,9 +416,8 @@ namespace KNmCmuenBD
             try
             {
                    
-                   object[] pArrProg = (object[])pArrPrograma;
                    object[] datasalida;
-	            com.BuscarPathProgramaArreglo(pArrProg, pStParams,pStTipUsua, pStCodUsua , out datasalida);
+	            com.BuscarPathProgramaArreglo((object[])pArrPrograma, pStParams,pStTipUsua, pStCodUsua , out datasalida);
                 pDataOUT = datasalida;
             }
             catch (System.ServiceModel.FaultException ex)
@@ -444,9 +442,7 @@ namespace KNmCmuenBD
         {
             try
             {
-                object[] input = (object[])pDataIN;
-                var w_viRespuesta = com.GenerarRMT(input);
-                return w_viRespuesta;
+                return com.GenerarRMT((object[])pDataIN);
             }
             catch (System.ServiceModel.FaultException ex)
             {
@@ -470,8 +466,7 @@ namespace KNmCmuenBD
         {
             try
             {
-                object[] w_arr_data_in = (object[])pDataIN;
-                com.AsignaEmpresa(w_arr_data_in);
+                com.AsignaEmpresa((object[])pDataIN);
             }
             catch (System.ServiceModel.FaultException ex)
             {
@@ -493,16 +488,14 @@ namespace KNmCmuenBD
 
         public int EjecutarSQL(object pDataIN, out object pDataOUT, out string pStError)
         {
-            object[] P_arr_DataIn, pDataOutArr;
+            object[] pDataOutArr;
             int w_viRespuesta;
-            object[] P_arr_Params; object[] pDataOutArr2;
+            object[] pDataOutArr2;
             int w_viRespuesta2;
 
             try
             {
-                P_arr_DataIn = (object[])pDataIN;
-
-                w_viRespuesta = com.EjecutarSQL(P_arr_DataIn, out pDataOutArr, out pStError);
+                w_viRespuesta = com.EjecutarSQL((object[])pDataIN, out pDataOutArr, out pStError);
                 pDataOUT = pDataOutArr;
                 return w_viRespuesta;
                 
@@ -514,8 +507,7 @@ namespace KNmCmuenBD
             catch (System.ServiceModel.CommunicationException)
             {
                 InicializaServer();
-                P_arr_Params = (object[])pDataIN;
-                w_viRespuesta2 = com.EjecutarSQL(P_arr_Params, out pDataOutArr2, out pStError);
+                w_viRespuesta2 = com.EjecutarSQL((object[])pDataIN, out pDataOutArr2, out pStError);
                 pDataOUT = pDataOutArr2;
                 return w_viRespuesta2;
             }
@@ -535,9 +527,8 @@ namespace KNmCmuenBD
 
             try
             {
-                object[] P_arr_DataIn = (object[])pDataIn;
                 object[] pDataOutArr;
-                var w_viRespuesta = com.ProcesarBMO(P_arr_DataIn, out pDataOutArr, out	pStError);
+                var w_viRespuesta = com.ProcesarBMO((object[])pDataIn, out pDataOutArr, out	pStError);
                  
                 pDataOut = pDataOutArr;
                 return w_viRespuesta;
@@ -564,9 +555,8 @@ namespace KNmCmuenBD
         {
             try
             {
-                object[] P_arr_DataIn = (object[])pDataIn;
                 object[] pDataOutArr;
-                var w_viRespuesta = com.progreso(P_arr_DataIn, out pDataOutArr, out pStError);
+                var w_viRespuesta = com.progreso((object[])pDataIn, out pDataOutArr, out pStError);
 
                 pDataOut = pDataOutArr;
                 return w_viRespuesta;
