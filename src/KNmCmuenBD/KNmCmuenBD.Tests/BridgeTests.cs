@@ -46,7 +46,7 @@ namespace KNmCmuenBD.Tests
         }
     }
 
-    public class JobTests : ServerTestBase
+    public class CallTests : ServerTestBase
     {
         [Fact]
         public void ProgramLogin_ReturnsServerDataOrErrorText()
